@@ -281,9 +281,8 @@ public class ShipEnemy : MonoBehaviour {
 			return;
 		}
 		TotalHelath -= value;
-		// Death needs health strictly below zero, so a hit that lands exactly on zero leaves the
-		// enemy alive until the next hit.
-		if (TotalHelath < 0f)
+		// Death comes at zero health or below, as with CarFSM.OnGetHit.
+		if (TotalHelath <= 0f)
 		{
 			TotalHelath = 0f;
 			Dead = true;
