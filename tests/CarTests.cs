@@ -95,7 +95,8 @@ public class CarTests : SceneTest
         car.OnGetHit(40f);
         SceneDriver.Play(0.25f);
         Assert.Equal((false, 0f), (car.carSettings.IsDrivable, car.carSettings.sound.volume));
-        Assert.True(GameObject.FindGameObjectWithTag("Explosion") && car);
+        Assert.True(car);
+        Assert.Equal(car.transform.position, GameObject.FindGameObjectWithTag("Explosion").transform.position);
         SceneDriver.Play(0.5f);
         Assert.False(car);
     }

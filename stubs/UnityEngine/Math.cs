@@ -28,7 +28,6 @@ namespace UnityEngine
         public static Vector3 operator +(Vector3 a, Vector3 b) => new Vector3(a.x + b.x, a.y + b.y, a.z + b.z);
         public static Vector3 operator -(Vector3 a, Vector3 b) => new Vector3(a.x - b.x, a.y - b.y, a.z - b.z);
         public static Vector3 operator *(Vector3 a, float d) => new Vector3(a.x * d, a.y * d, a.z * d);
-        public static Vector3 operator *(float d, Vector3 a) => a * d;
         public static Vector3 operator /(Vector3 a, float d) => new Vector3(a.x / d, a.y / d, a.z / d);
 
         // Near-equality, as the engine's.
@@ -110,7 +109,6 @@ namespace UnityEngine
         public int value;
 
         public static implicit operator LayerMask(int value) => new LayerMask { value = value };
-        public static implicit operator int(LayerMask mask) => mask.value;
     }
 
     public static class Mathf
