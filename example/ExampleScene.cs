@@ -32,6 +32,12 @@ public static class ExampleScene
         return made;
     }
 
+    // The player's aiming: turns a weapon toward the target.
+    public static void Aim(GameObject weapon, Vector3 target)
+    {
+        weapon.transform.rotation = Quaternion.LookRotation(target - weapon.transform.position);
+    }
+
     static GameObject Prefab(string name, string tag = "Untagged")
     {
         return SceneDriver.Prefab(Make(name, Vector3.zero, null, tag));

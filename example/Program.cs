@@ -27,16 +27,11 @@ void Report(string moment)
     Console.WriteLine($"   kills {level.enemyKillCount}, ragdolls {Object.FindObjectOfType<RagdolSettings>() != null}, indicators {OffScreenIndicator.instance.targets.Count}, missile owner {GameObject.FindGameObjectWithTag("Missile")?.GetComponent<WeaponBase>().Owner.name}");
 }
 
-void Aim(GameObject weapon, Vector3 target)
-{
-    weapon.transform.rotation = Quaternion.LookRotation(target - weapon.transform.position);
-}
-
 void Fire(GameObject target, Vector3 offset, int shots)
 {
     for (int i = 0; i < shots && target; i++)
     {
-        Aim(player.WeaponLists[player.CurrentWeapon], target.transform.position + offset);
+        ExampleScene.Aim(player.WeaponLists[player.CurrentWeapon], target.transform.position + offset);
         player.LaunchWeapon();
         SceneDriver.Play(0.5f);
     }

@@ -4,12 +4,6 @@ using Xunit;
 
 public class WeaponTests : SceneTest
 {
-    static void Aim(WeaponController player, int weapon, Vector3 target)
-    {
-        Transform gun = player.WeaponLists[weapon].transform;
-        gun.rotation = Quaternion.LookRotation(target - gun.position);
-    }
-
     // Per handler: 1 when aiming, plus 2 when its crosshair shows.
     static string Aiming(WeaponController player)
     {
@@ -24,10 +18,10 @@ public class WeaponTests : SceneTest
         CarFSM car = ExampleScene.EnemyCar(new Vector3(-20f, 0f, 0f), Detector.Position.CENTER, new Vector3(-20f, 0f, 0f));
         ExampleScene.Load();
         SceneDriver.Play(0.25f);
-        Aim(player, 0, enemy.transform.position + new Vector3(0f, 1.8f, 0f));
+        ExampleScene.Aim(player.WeaponLists[0], enemy.transform.position + new Vector3(0f, 1.8f, 0f));
         Assert.Contains("PlayerCar plays gun fire", Output(player.LaunchWeapon));
         Assert.Equal(75f, enemy.TotalHelath);
-        Aim(player, 0, car.transform.position);
+        ExampleScene.Aim(player.WeaponLists[0], car.transform.position);
         player.LaunchWeapon();
         Assert.Equal(40f, car.carSettings.totalHealth);
     }
@@ -40,7 +34,7 @@ public class WeaponTests : SceneTest
         ShipEnemy enemy = ExampleScene.Soldier("Guard", new Vector3(0f, 0f, 10f), ShipEnemy.Movement.IDLE, new Vector3(0f, 0f, 10f));
         ExampleScene.Load();
         SceneDriver.Play(0.25f);
-        Aim(player, 0, enemy.transform.position + new Vector3(0f, 1.8f, 0f));
+        ExampleScene.Aim(player.WeaponLists[0], enemy.transform.position + new Vector3(0f, 1.8f, 0f));
         Assert.DoesNotContain("gun fire", Output(player.LaunchWeapon));
         Assert.Equal(75f, enemy.TotalHelath);
         player.CurrentWeapon = 3;
