@@ -195,6 +195,7 @@ public class CarFSM : MonoBehaviour
         
         if (!carSettings.leftFW.isActiveAndEnabled)
         {
+            carSettings.sound.volume = 1f;
             OnEnableWheel(true);
             agent.Resume();
         }

@@ -47,7 +47,9 @@ public class Detector : MonoBehaviour
     {
         Debug.DrawRay(transform.position, transform.forward, Color.red);
 
-        if (Physics.Raycast(detectionSettings.originePoint.position, detectionSettings.originePoint.forward, out hitInfo /* hit variable */, detectionSettings.distance))
+        // ALERT and DESTROY outrank an obstacle, so the detector leaves those states alone.
+        CarState state = detectionSettings.carFSM.carSettings.currentState;
+        if (state != CarState.ALERT && state != CarState.DESTROY && Physics.Raycast(detectionSettings.originePoint.position, detectionSettings.originePoint.forward, out hitInfo /* hit variable */, detectionSettings.distance))
         {
             // ======= Only Player and Enemy can set this condition ======
             if (hitInfo.collider.tag == "Player" || hitInfo.collider.tag == "Enemy")
@@ -81,7 +83,10 @@ public class Detector : MonoBehaviour
     private IEnumerator OnMoveCar()
     {
         yield return new WaitForSeconds(5);
-        detectionSettings.carFSM.carSettings.currentState = CarState.PATROL;
+        if (detectionSettings.carFSM.carSettings.currentState == CarState.STOP)
+        {
+            detectionSettings.carFSM.carSettings.currentState = CarState.PATROL;
+        }
         StopCoroutine(OnMoveCar());
     }
 }

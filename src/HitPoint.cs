@@ -12,7 +12,7 @@ public class HitPoint : MonoBehaviour
 
     void OnTriggerEnter(Collider Coll)
     {
-        if (!canAllowAlert)
+        if (canAllowAlert)
         {
             canAlertOthers = true;
         }

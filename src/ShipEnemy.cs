@@ -218,6 +218,7 @@ public class ShipEnemy : MonoBehaviour {
 				temp = Random.Range(0, CurrentWaypoints.Length);
 			}
 			nextPoint = temp;
+			currentIndex = temp;
 		}
 		else
 		{
@@ -312,6 +313,7 @@ public class ShipEnemy : MonoBehaviour {
 			{
 				OffScreenIndicator.instance.RemoveIndicator(transform);
 			}
+			return;
 		}
 		// OnHit is set only in Update while a hit state plays, so a second shot during the
 		// reaction adds damage without restarting the animation or sound.
@@ -519,13 +521,13 @@ public class ShipEnemy : MonoBehaviour {
 					Debug.DrawRay(Muzzle.transform.position, fireDirection * 200f, Color.blue, 5f);
 					if (Hit.collider.tag == "Player" || Hit.collider.tag == "Car")
 					{
-						// The first hit on a Player or Car only caches the FPSPlayer and deals no
-						// damage; damage starts from the next shot onward.
+						// The first hit on a Player or Car caches its FPSPlayer; every hit on one
+						// that has an FPSPlayer deals damage.
 						if (damagePlayerRef == null)
 						{
 							damagePlayerRef = Hit.transform.GetComponent<FPSPlayer>();
 						}
-						else
+						if (damagePlayerRef)
 						{
 							damagePlayerRef.ApplyDamage(damageTopPlayer, null, false);
 						}
@@ -547,11 +549,11 @@ public class ShipEnemy : MonoBehaviour {
 		}
 		if (BasicBehavior == Movement.WALKER)
 		{
-			// moveTime also counts here while heading to the current waypoint, so the idle wait
-			// can end early.
-			if (Agent.destination == CurrentWaypoints[nextPoint])
+			// moveTime stays at zero while heading to the current waypoint, so the idle wait
+			// starts on arrival.
+			if (Agent.destination == CurrentWaypoints[nextPoint] && Agent.remainingDistance > 0.2f)
 			{
-				moveTime += Time.smoothDeltaTime;
+				moveTime = 0f;
 			}
 			if (Alerted)
 			{
@@ -647,9 +649,9 @@ public class ShipEnemy : MonoBehaviour {
 					if (Agent.remainingDistance < FireDistance)
 					{
 						doFire();
-						// Sets currentFireTime to the absolute clock, which is already past
-						// timeToChangePosition, so CheckFiringTime picks a new spot right away.
-						currentFireTime = Time.time;
+						// Holds the firing timer at zero, so a non-walker keeps firing from where it
+						// stands and CheckFiringTime never sends it to a new spot.
+						currentFireTime = 0f;
 						LookAtPlayer();
 					}
 					else
@@ -666,8 +668,7 @@ public class ShipEnemy : MonoBehaviour {
 	}
 
 	/// <summary>
-	/// Slow cars (speed below 30) deal 50 damage; faster cars kill outright without going through
-	/// getDamage.
+	/// Slow cars (speed below 30) deal 50 damage; faster cars deal all the health that is left.
 	/// </summary>
 	void OnCollisionEnter(Collision col)
 	{
@@ -679,14 +680,13 @@ public class ShipEnemy : MonoBehaviour {
 			}
 			else
 			{
-				Die(false);
+				getDamage(TotalHelath, col.transform, false);
 			}
 		}
 	}
 
 	/// <summary>
-	/// Disables this component so Update stops; on a car kill this is the only death path, so
-	/// health and Dead are left unchanged.
+	/// Disables this component so Update stops; getDamage calls it once health is gone.
 	/// </summary>
 	void Die(bool isExplosion)
 	{

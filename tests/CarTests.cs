@@ -114,6 +114,10 @@ public class CarTests : SceneTest
         Assert.Equal(CarState.STOP, car.carSettings.currentState);
         SceneDriver.Play(0.5f);
         Assert.Equal(CarState.PATROL, car.carSettings.currentState);
+        player.transform.position = car.transform.position + new Vector3(0f, 0f, 6f);
+        car.OnGetHit(20f);
+        SceneDriver.Play(0.5f);
+        Assert.Equal(CarState.ALERT, car.carSettings.currentState);
     }
 
     [Fact]

@@ -44,7 +44,9 @@ public class SoldierTests : SceneTest
         Assert.True(late.Alerted);
         Assert.InRange(walker.transform.position.z, 0.5f, 5.5f);
         Assert.Equal(walker.walkSpeed, walker.GetComponent<NavMeshAgent>().speed);
-        SceneDriver.Play(4f);
+        SceneDriver.Play(3f);
+        Assert.Equal(0f, walker.GetComponent<NavMeshAgent>().speed);
+        SceneDriver.Play(1f);
         Assert.Equal(Vector3.zero, walker.GetComponent<NavMeshAgent>().destination);
         Assert.Equal(new Vector3(20f, 0f, 0f), guard.transform.position);
         Assert.Equal(0f, guard.GetComponent<NavMeshAgent>().speed);
@@ -57,6 +59,8 @@ public class SoldierTests : SceneTest
         ShipEnemy first = Soldier("First", Vector3.zero);
         ShipEnemy second = Soldier("Second", new Vector3(20f, 0f, 0f));
         ShipEnemy third = Soldier("Third", new Vector3(-20f, 0f, 0f));
+        ShipEnemy fourth = Soldier("Fourth", new Vector3(-40f, 0f, 0f));
+        third.canAlertOther = false;
         GameObject walker = ExampleScene.Make("Walker", new Vector3(-20f, 0f, 30f), null, "Player");
         walker.AddComponent<SphereCollider>();
         ExampleScene.Load();
@@ -78,10 +82,13 @@ public class SoldierTests : SceneTest
         player.transform.position = new Vector3(7f, 0f, -3f);
         SceneDriver.Play(0.25f);
         Assert.False(second.Alerted);
+        fourth.transform.position = new Vector3(-27f, 0f, 0f);
+        SceneDriver.Play(0.25f);
+        Assert.False(fourth.Alerted);
     }
 
     [Fact]
-    public void AlertedFollowerClosesInAndFiresAtTheCarDamagingItFromTheSecondHit()
+    public void AlertedFollowerClosesInAndFiresAtTheCarDamagingItWithEachHit()
     {
         WeaponController player = ExampleScene.PlayerCar(new Vector3(0f, 0f, 8f));
         ShipEnemy enemy = Soldier("Guard", Vector3.zero);
@@ -92,8 +99,10 @@ public class SoldierTests : SceneTest
         string heard = Output(() => SceneDriver.Play(4f));
         int shots = heard.Split('\n').Count(line => line == "Guard plays rifle");
         Assert.InRange(shots, 2, 8);
-        Assert.Equal(100f - 0.5f * (shots - 1), player.GetComponent<FPSPlayer>().hitPoints);
+        Assert.Equal(100f - 0.5f * shots, player.GetComponent<FPSPlayer>().hitPoints);
         Assert.InRange(Vector3.Distance(enemy.transform.position, player.transform.position), 4f, 5f);
+        SceneDriver.Play(2f);
+        Assert.Equal(player.transform.position, enemy.GetComponent<NavMeshAgent>().destination);
     }
 
     [Fact]
@@ -178,6 +187,7 @@ public class SoldierTests : SceneTest
         GameObject gun = enemy.GunObject;
         Assert.Equal((true, 0f), (enemy.Dead, enemy.TotalHelath));
         Assert.Contains("Guard plays death cry", heard);
+        Assert.DoesNotContain("grunt", heard);
         Assert.True(enemy.GetComponent<NavMeshAgent>().isStopped);
         Assert.Null(gun.transform.parent);
         Assert.True(gun.GetComponent<Rigidbody>() && gun.GetComponent<MeshCollider>().convex);
@@ -220,6 +230,7 @@ public class SoldierTests : SceneTest
         player.transform.position = new Vector3(20f, 0f, -1.5f);
         SceneDriver.Play(0.25f);
         Assert.Equal(1, level.enemyKillCount);
+        Assert.Equal(new[] { slow.transform }, OffScreenIndicator.instance.targets);
         Assert.False(fast);
     }
 }
