@@ -108,7 +108,7 @@ public class CarFSM : MonoBehaviour
     private IEnumerator CarBehaviourFSM()
     {
         // ======= FSM Settings ======
-        if (carSettings.IsDrivable == true)
+        if (carSettings.IsDrivable)
         {
             switch (carSettings.currentState)
             {
@@ -141,7 +141,7 @@ public class CarFSM : MonoBehaviour
         }
     }
 
-    #region ======= Car Behaviut =======
+    #region ======= Car Behaviour =======
     private void OnIdleCar()
     {
         // ====== Control car movement ======

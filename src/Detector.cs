@@ -49,7 +49,7 @@ public class Detector : MonoBehaviour
 
         // ALERT and DESTROY outrank an obstacle, so the detector leaves those states alone.
         CarState state = detectionSettings.carFSM.carSettings.currentState;
-        if (state != CarState.ALERT && state != CarState.DESTROY && Physics.Raycast(detectionSettings.originePoint.position, detectionSettings.originePoint.forward, out hitInfo /* hit variable */, detectionSettings.distance))
+        if (state != CarState.ALERT && state != CarState.DESTROY && Physics.Raycast(detectionSettings.originePoint.position, detectionSettings.originePoint.forward, out hitInfo, detectionSettings.distance))
         {
             // ======= Only Player and Enemy can set this condition ======
             if (hitInfo.collider.tag == "Player" || hitInfo.collider.tag == "Enemy")
