@@ -68,7 +68,7 @@ public class HitPoint : MonoBehaviour
         if (isBombDie) return;
         
         // Head hits always deal this point's own Damage instead of the weapon's damage.
-        if (this.gameObject.tag == "Head")
+        if (gameObject.tag == "Head")
         {
             _Parent.getDamage(Damage, transform, isGrenade);
         }

@@ -319,11 +319,11 @@ public class ShipEnemy : MonoBehaviour {
 		// reaction adds damage without restarting the animation or sound.
 		if (!OnHit)
 		{
-			Anim.ResetTrigger("Hit_" + hitTrg.ToString());
+			Anim.ResetTrigger("Hit_" + hitTrg);
 			// Random.Range with ints excludes the upper bound, giving 1 to 3 to match the
 			// Hit_1..Hit_3 triggers.
 			hitTrg = Random.Range(1, 4);
-			Anim.SetTrigger("Hit_" + hitTrg.ToString());
+			Anim.SetTrigger("Hit_" + hitTrg);
 			if (AudioManager)
 			{
 				AudioManager.PlayOneShot(hitSounds[Random.Range(0, hitSounds.Length)]);
@@ -698,7 +698,7 @@ public class ShipEnemy : MonoBehaviour {
 		levelHandler.UpdateEnemyKillCount();
 		Anim.StopPlayback();
 		Anim.Play("Death");
-		GetComponent<ShipEnemy>().enabled = false;
+		enabled = false;
 		if (DeadSound)
 		{
 			PlayAudioAtPos.PlayClipAt(DeadSound, transform.position, 1f, 1f, 1f, 1f, 500f);
@@ -719,7 +719,7 @@ public class ShipEnemy : MonoBehaviour {
 			GameObject ragdoll = Instantiate(deadReplacement, transform.position, transform.rotation);
 			if (RandomTextures && Textures.Length > 0)
 			{
-				ragdoll.gameObject.GetComponent<RagdolSettings>().bodyMesh.material.mainTexture = Textures[selectedTexture];
+				ragdoll.GetComponent<RagdolSettings>().bodyMesh.material.mainTexture = Textures[selectedTexture];
 			}
 			dead = ragdoll.transform;
 			if (dead)
@@ -749,7 +749,7 @@ public class ShipEnemy : MonoBehaviour {
 			}
 			else
 			{
-				Destroy(transform.gameObject);
+				Destroy(gameObject);
 			}
 		}
 	}

@@ -49,7 +49,7 @@ public class WeaponController : MonoBehaviour
         CurrentWeapon = index;
         if (CurrentWeapon < WeaponLists.Length && WeaponLists[index] != null)
         {
-            WeaponLists[index].gameObject.GetComponent<WeaponLauncher>().Shoot();
+            WeaponLists[index].GetComponent<WeaponLauncher>().Shoot();
         }
     }
 
@@ -57,7 +57,7 @@ public class WeaponController : MonoBehaviour
     {
         if (CurrentWeapon < WeaponLists.Length && WeaponLists[CurrentWeapon] != null)
         {
-            WeaponLists[CurrentWeapon].gameObject.GetComponent<BulletLuncher>().OnShoot();
+            WeaponLists[CurrentWeapon].GetComponent<BulletLuncher>().OnShoot();
             // Sounds play only when the stored MUSIC_VOL string is exactly "False". A missing key
             // does not match.
             if (PlayerPrefs.GetString("MUSIC_VOL") == "False")

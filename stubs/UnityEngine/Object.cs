@@ -122,7 +122,6 @@ namespace UnityEngine
         public string tag = "Untagged";
         public bool activeSelf { get; internal set; } = true;
         public Transform transform { get; }
-        public GameObject gameObject => this;
         public bool activeInHierarchy => activeSelf && !asset && (transform.parent == null || transform.parent.go.activeInHierarchy);
 
         public GameObject(string name = "New Game Object")
